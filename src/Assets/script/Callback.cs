@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Callback
+{
+    public delegate void Simple();
+}
