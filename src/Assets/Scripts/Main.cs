@@ -56,6 +56,8 @@ public class Main : MonoBehaviour {
 		
 		LM.init ();
 		
+		AdMobBanner.init ();
+		
 		Timer.onSecondTickCallback += onTimer;
 	}
 	

@@ -203,7 +203,7 @@ public class UserVO {
 				return;
 			}
 		}
-		openedLevel = level;
+		openedLevel = rating.index;
 	}
 
 	public bool checkLevelStep () {

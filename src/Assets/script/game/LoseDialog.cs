@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SocialPlatforms;
 using DG.Tweening;
-using Prime31;
 
 public class LoseDialog : MonoBehaviour
 {
