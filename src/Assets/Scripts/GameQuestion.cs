@@ -13,7 +13,8 @@ public partial class Game : MonoBehaviour {
 		if(!DBase.instance.hasNextQuestion())
 		{
 			stopTimer();
-			Main.instance.showStartScreen();
+			// на стартовый экран, когда Main.startGame закончит показ игры
+			Invoker.instance.Add(Main.instance.showStartScreen);
 			Dialogs.instance.alert(LM.get(LM.Game_hasNotQuestions));
 			return;
 		}
