@@ -12,6 +12,9 @@ public sealed class InProcessGame : IDisposable
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", PlayerRun.data());
 		Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + server.port);
 		Console.SetOut(output);
+		// The store holds these as owned from the start
+		foreach (var sku in new[] { "ads_off", "lifes", "nabor_umnika" })
+			OnePF.OpenIAB.payInTest(sku);
 		Player.load();
 		Player.run(1);
 		Player.command("Main.changeLanguage ru");
