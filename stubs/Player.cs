@@ -41,7 +41,7 @@ public static class Player
 		MonoBehaviour.quit();
 	}
 
-	public static void frame()
+	private static void frame()
 	{
 		MonoBehaviour.frame();
 		Thread.Sleep(20);

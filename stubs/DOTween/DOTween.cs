@@ -83,7 +83,7 @@ namespace DG.Tweening
 	{
 		internal static readonly List<Tweener> tweens = new List<Tweener>();
 		private static DOTween component;
-		public static LogBehaviour logBehaviour;
+		private static LogBehaviour logBehaviour;
 
 		public static DOTweenSettings Init(bool recycleAllByDefault, bool useSafeMode, LogBehaviour logBehaviour)
 		{

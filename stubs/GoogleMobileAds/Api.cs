@@ -16,13 +16,6 @@ namespace GoogleMobileAds.Api
 
 	public class AdSize
 	{
-		public int width, height;
-
-		public AdSize(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
 	}
 
 	public class InterstitialAd

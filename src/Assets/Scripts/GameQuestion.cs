@@ -27,7 +27,6 @@ public partial class Game : MonoBehaviour {
 		for (int i = 0; i < 4; i++)
 		{
 			answersUI[i].text=currentQuestion.answers[i];
-			answersButton[i].animator.SetInteger(STATE, STATE_NONE);
 			answersButton[i].GetComponent<Image>().DOFade(1, 0);
 			Text[] txts = answersButton[i].GetComponentsInChildren<Text>(true);
 			foreach (Text txt in txts) {
