@@ -100,7 +100,8 @@ namespace DG.Tweening
 
 		internal static Tweener add(float duration, Action<float> apply)
 		{
-			Init(true, true, logBehaviour);
+			if (component == null)
+				Init(true, true, logBehaviour);
 			var tween = new Tweener(duration, apply);
 			tweens.Add(tween);
 			return tween;
