@@ -45,6 +45,10 @@ public class EconomyTests
 		Assert.Contains("/Canvas/Dialogs/levelsDialog/levelText: Ваш уровень: Аспирант\n", screen);
 		Assert.Contains("/Canvas/Dialogs/buyMoneyDialog/moneyText: У вас 1234 монет\n", screen);
 		Assert.Contains("/Canvas/Dialogs/changeMoneyToLifeDialog/moneyText: У вас 56 жизней\n", screen);
+		var output = play(data("SETTINGS.SETTINGS_LANGUAGE=en"), "wait 1", "Dialogs.closeCurrentDialog", "Dialogs.showLevelsDialog", "Dialogs.showBuyMoneyDialog",
+			"Dialogs.closeCurrentDialog", "screen", "Dialogs.closeCurrentDialog", "screen");
+		Assert.DoesNotContain("/compass\n", PlayerRun.screen(output, 0));
+		Assert.Contains("/compass\n", PlayerRun.screen(output));
 	}
 
 	[Fact]

@@ -11,6 +11,9 @@ public class QuestionTests
 		Assert.Equal(3, question.numTrueAnswer);
 		Assert.Equal(66, question.getPercentTrueAnswer());
 		Assert.Equal(34, question.getPercentFalseAnswer());
+		question = new QuestionVO(new JSONObject("{\"vo\":\"?\",\"ot_1\":\"a\",\"ot_2\":\"b\",\"ot_3\":\"c\",\"ot_4\":\"d\",\"otv\":\"3\",\"kol\":\"0\",\"pr\":\"0\"}"));
+		Assert.Equal(3, question.numTrueAnswer);
+		Assert.Equal(100, question.getPercentFalseAnswer());
 	}
 }
 

@@ -112,7 +112,7 @@ public class Dialogs : MonoBehaviour
 
         void openDialog(Dialog dialog, Callback.Simple closeCallback=null)
         {
-        	isNeedShowCompass = Main.instance.compass.gameObject.activeSelf;
+        	isNeedShowCompass = (isNeedShowCompass && openedDialogs.Count>0) || Main.instance.compass.gameObject.activeSelf;
         	if(isNeedShowCompass)
         	{
 				Main.instance.compass.gameObject.SetActive(false);
@@ -130,7 +130,7 @@ public class Dialogs : MonoBehaviour
 	        openedDialogs.Remove(dialog);
 	        dialog.close(doCloseCallback);
  
-        	if(isNeedShowCompass)
+        	if(isNeedShowCompass && openedDialogs.Count==0)
         	{
 				Main.instance.compass.gameObject.SetActive(true);
         	}

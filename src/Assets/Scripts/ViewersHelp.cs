@@ -23,6 +23,11 @@ public class ViewersHelp : MonoBehaviour {
     	Timer.onSecondTickCallback+=onTimer;
 	}
 
+	void OnDestroy ()
+	{
+		Timer.onSecondTickCallback-=onTimer;
+	}
+
     public void show(int numTrueAnswer, Callback.Simple closeCallback)
     {
         answersPanel.gameObject.SetActive(false);
@@ -59,7 +64,7 @@ public class ViewersHelp : MonoBehaviour {
             }
         }
 
-        int forPlus = aNumTrueAnswer != 4 ? 3 : 2;
+        int forPlus = numTrueAnswer - 1;
         values[forPlus] += remains;
 
         for (int i = 0; i < 4; i++)

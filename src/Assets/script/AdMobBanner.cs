@@ -55,8 +55,9 @@ public class AdMobBanner
         }
         else if (isLoaded || interstitial.IsLoaded())
         {
-            isLoaded = true;
+            isLoaded = false;
             interstitial.Show();
+            interstitial.LoadAd(new AdRequest.Builder().Build());
             return true;
         }
         return false;

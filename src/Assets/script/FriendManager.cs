@@ -134,7 +134,7 @@ public class FriendPanelManager : MonoBehaviour
         if (this.CurrentPage == 1)
         {
             this.backbtn.interactable = false;
-            this.frwBtn.interactable = true;
+            this.frwBtn.interactable = GetNumberOfPages() > 1;
             return;
         }
         if (this.CurrentPage == GetNumberOfPages())

@@ -38,7 +38,7 @@ public class Utils
             return System.Convert.ToInt32(json.GetField(aField).n);
         }
 
-        return System.Convert.ToInt32(json.GetField(aField).ToString());
+        return System.Convert.ToInt32(getJSONString(json, aField));
     }
 
     public static int strToInt(string value)

@@ -20,6 +20,7 @@ public class InviteButton : MonoBehaviour {
     }
 	private void OnLoggedIn()
 	{
+		VkApi.VkApiInstance.LoggedIn -= this.OnLoggedIn;
 		Main.instance.compass.gameObject.SetActive(false);
 		FriendsInviteDialog.gameObject.SetActive(true);
 		FriendsInviteDialog.GetComponentInChildren<FriendPanelManager>().PopulateCards();

@@ -29,7 +29,7 @@ public class QuestionVO {
 	}
 
 	public int getPercentTrueAnswer(){
-		return 100 * countTrueAnswer / countUse;
+		return countUse == 0 ? 0 : 100 * countTrueAnswer / countUse;
 	}
 
 	private string getJSONString (JSONObject json, string aField) {

@@ -134,7 +134,7 @@ public class UserVO {
 	}
 
 	public string getAddLifeTime () {
-		if (life > maxIncLife) {
+		if (life >= maxIncLife) {
 			return "--:--";
 		}
 		TimeSpan span = startLifeTime.AddMinutes(minuteIncLife) - DateTime.Now;
