@@ -97,8 +97,8 @@ public class GameTests
 		Assert.DoesNotContain("viewersHelp", screen);
 		var helps = Enumerable.Repeat(new[] { "Game.showViewersHelp", "screen" }, 40).SelectMany(c => c);
 		output = play(data(RU, "UserVO.STORAGE_MONEY=5000"), new[] { "wait 1", "Dialogs.closeCurrentDialog", "Main.startGame", "wait 4" }.Concat(helps).ToArray());
-		foreach (var shown in output.Split("> screen\n").Skip(1))
-			Assert.Single(Regex.Matches(shown, "viewersHelp/answer\\d: (\\d+)%"), m => int.Parse(m.Groups[1].Value) > 33);
+		for (int n = 0; n < 40; n++)
+			Assert.Single(Regex.Matches(PlayerRun.screen(output, n), "viewersHelp/answer\\d: (\\d+)%"), m => int.Parse(m.Groups[1].Value) > 33);
 	}
 
 	[Fact]
