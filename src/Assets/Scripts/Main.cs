@@ -188,14 +188,14 @@ public class Main : MonoBehaviour {
 		if (renderer == null) {
 			return scale;	
 		}
-		var textureHeight = renderer.sprite.bounds.size.x;
-		var textureWidth = renderer.sprite.bounds.size.y;
+		var textureWidth = renderer.sprite.bounds.size.x;
+		var textureHeight = renderer.sprite.bounds.size.y;
 		
 		worldScreenHeight = Camera.main.orthographicSize * 2;
 		worldScreenWidth = worldScreenHeight / Screen.height * Screen.width;	
 		
-		scale.x = worldScreenWidth / textureHeight;
-		scale.y = worldScreenHeight / textureWidth;
+		scale.x = worldScreenWidth / textureWidth;
+		scale.y = worldScreenHeight / textureHeight;
 		
 		return scale;
 	}
