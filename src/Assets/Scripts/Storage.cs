@@ -57,9 +57,9 @@ public class Storage
 		userVO.life = PlayerPrefs.GetInt (STORAGE_LIFE, 85);
 		userVO.level = PlayerPrefs.GetInt (STORAGE_LEVEL, 1);
 		userVO.bonusWhellCount = PlayerPrefs.GetInt (STORAGE_BONUS_WHELL_COUNT, 2);
-		var streeStartLifeTime = PlayerPrefs.GetString (STORAGE_START_LIFE_TIME, string.Empty);
-		if (streeStartLifeTime != string.Empty) {
-			userVO.startLifeTime = new DateTime (long.Parse (streeStartLifeTime));
+		var storageStartLifeTime = PlayerPrefs.GetString (STORAGE_START_LIFE_TIME, string.Empty);
+		if (storageStartLifeTime != string.Empty) {
+			userVO.startLifeTime = new DateTime (long.Parse (storageStartLifeTime));
 		} else {
 			userVO.startLifeTime = DateTime.Now;
 		}
@@ -73,9 +73,9 @@ public class Storage
 		
 		userVO.openedLevel = PlayerPrefs.GetInt (STORAGE_OPENED_LEVEL, 0);
 		userVO.openingLevel = PlayerPrefs.GetInt (STORAGE_OPENING_LEVEL, 0);
-		var streeStartAutoOpenLevelTime = PlayerPrefs.GetString (STORAGE_START_AUTO_OPEN_LEVEL_TIME, string.Empty);
-		if (streeStartAutoOpenLevelTime != string.Empty) {
-			userVO.startAutoOpenLevelTime = new DateTime (long.Parse (streeStartAutoOpenLevelTime));
+		var storageStartAutoOpenLevelTime = PlayerPrefs.GetString (STORAGE_START_AUTO_OPEN_LEVEL_TIME, string.Empty);
+		if (storageStartAutoOpenLevelTime != string.Empty) {
+			userVO.startAutoOpenLevelTime = new DateTime (long.Parse (storageStartAutoOpenLevelTime));
 		} else {
 			userVO.startAutoOpenLevelTime = DateTime.Now;
 		}

@@ -184,10 +184,10 @@ public class UserVO {
 	}
 
 	public string getOpenLevelStepTime () {
-		var ratin = getRating (level);
-		if (startAutoOpenLevelTime.AddMinutes (ratin.openLevelMinute) < DateTime.Now)
+		var rating = getRating (level);
+		if (startAutoOpenLevelTime.AddMinutes (rating.openLevelMinute) < DateTime.Now)
 			return String.Empty;
-		TimeSpan span = startAutoOpenLevelTime.AddMinutes (ratin.openLevelMinute) - DateTime.Now; 
+		TimeSpan span = startAutoOpenLevelTime.AddMinutes (rating.openLevelMinute) - DateTime.Now; 
 		return Utils.intToStrWithZero(span.Hours,2)+":"+Utils.intToStrWithZero(span.Minutes,2)+":"+Utils.intToStrWithZero(span.Seconds,2);
 	}
 
