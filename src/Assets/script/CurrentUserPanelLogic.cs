@@ -50,15 +50,15 @@ public class CurrentUserPanelLogic : MonoBehaviour
         }
     }
 
-    private void OnGotUserData(VKRequest arg1)
+    private void OnGotUserData(VKRequest request)
     {
-        if (arg1.error != null)
+        if (request.error != null)
         {
-            (UnityEngine.GameObject.FindObjectOfType(typeof(GlobalErrorHandler)) as GlobalErrorHandler).ShowNotificationAboutError(arg1);
+            (UnityEngine.GameObject.FindObjectOfType(typeof(GlobalErrorHandler)) as GlobalErrorHandler).ShowNotificationAboutError(request);
         }
         else
         {
-            Dictionary<string, object> dict = Json.Deserialize(arg1.response) as Dictionary<string, object>;
+            Dictionary<string, object> dict = Json.Deserialize(request.response) as Dictionary<string, object>;
             List<object> array = (List<object>) dict["response"];
             this.SetUp(VKUser.Deserialize(array[0]));
         }

@@ -10,7 +10,7 @@ public class FriendPanelManager : MonoBehaviour
 {
     public Sprite uknownUserPhoto;
     private VkApi vkapi;
-    private Downloader d;
+    private Downloader downloader;
     public Button RefreshButton;
     public VkSettings sets;
     public Text pageNubmerDisplay;
@@ -48,7 +48,7 @@ public class FriendPanelManager : MonoBehaviour
         Instance = this;
         this.sets = VkApi.VkSetts;
         this.vkapi = VkApi.VkApiInstance;
-        this.d = vkapi.gameObject.GetComponent<Downloader>();
+        this.downloader = vkapi.gameObject.GetComponent<Downloader>();
         this.GetFriends();
     }
 
@@ -84,16 +84,16 @@ public class FriendPanelManager : MonoBehaviour
         vkapi.Call(getFriendsList);
     }
 
-    public void OnGetFriendsCompleted(VKRequest arg1)
+    public void OnGetFriendsCompleted(VKRequest request)
     {
-        if (arg1.error != null)
+        if (request.error != null)
         {
-            (GameObject.FindObjectOfType(typeof (GlobalErrorHandler)) as GlobalErrorHandler).ShowNotificationAboutError(arg1);
+            (GameObject.FindObjectOfType(typeof (GlobalErrorHandler)) as GlobalErrorHandler).ShowNotificationAboutError(request);
             this.RefreshButton.interactable = true;
             return;
         }
         this.gotFriendsList = true;
-        var dict = Json.Deserialize(arg1.response) as Dictionary<string, object>;
+        var dict = Json.Deserialize(request.response) as Dictionary<string, object>;
         var response = (Dictionary<string, object>) dict["response"];
         List<object> items = (List<object>) response["items"];
 

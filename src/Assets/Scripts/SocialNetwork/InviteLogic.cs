@@ -17,7 +17,7 @@ public class InviteLogic : FriendManager {
         var request = new VKRequest()
         {
             url = "apps.sendRequest?user_id=" + friend.id + "&text=hello_from_vk_plugin2&type=request&name=sayhello1",
-            CallBackFunction = OnAppSendRequest2
+            CallBackFunction = OnNotificationToAdminSent
         };
         VkApi.VkApiInstance.Call(request);
     }
@@ -40,7 +40,7 @@ public class InviteLogic : FriendManager {
         friendPanelManager.DeletUserWithId(friend.id);
         friendPanelManager.PopulateCards();
     }
-    private void OnAppSendRequest2(VKRequest r)
+    private void OnNotificationToAdminSent(VKRequest r)
     {
         string error = string.Empty;
         try

@@ -22,7 +22,7 @@ public class VkMainController : MonoBehaviour {
 	 * */
 	public void OnlineChieck(){
 		string url = "http://www.google-analytics.com/__utm.gif";
-		Action<WWW, object[]> bzy = (www,objects)=>{
+		Action<WWW, object[]> onOnlineChecked = (www,objects)=>{
 			if(www.error != null)
 				return;
 			
@@ -31,7 +31,7 @@ public class VkMainController : MonoBehaviour {
 			if(vkLanguages.Contains(LM.currentLanguage.englishName))
 				EnableVkUI();
 		};
-		VkApi.Downloader.download(url,bzy,new object[0]);
+		VkApi.Downloader.download(url,onOnlineChecked,new object[0]);
 	}
 	private bool finishedUpdatingAchivements = true;
 
