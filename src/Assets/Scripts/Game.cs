@@ -98,14 +98,14 @@ public partial class Game : MonoBehaviour {
 
 	private void fadeOffButtonsInSeconds(int sec)
 	{
-		questionBG.DOFade(0, (float)sec);
-		questionUI.DOFade(0, (float)sec);
+		questionBG.DOFade(0, sec);
+		questionUI.DOFade(0, sec);
         for (int i = 0; i < 4; i++)
         {
-			answersButton[i].GetComponent<Image>().DOFade (0, (float)sec);
+			answersButton[i].GetComponent<Image>().DOFade (0, sec);
 			Text[] txts = answersButton[i].GetComponentsInChildren<Text>(true);
 			foreach (Text txt in txts) {
-				txt.DOFade (0, (float)sec);
+				txt.DOFade (0, sec);
 			}
 		}
 	}
@@ -365,7 +365,7 @@ public partial class Game : MonoBehaviour {
 	private void resetTimer()
 	{	
 		timerEnabled=false;
-		DOTween.To(timerOnUpdateCallBack, (float)timer, 25, 3);
+		DOTween.To(timerOnUpdateCallBack, timer, 25, 3);
 		timerText.DOColor(Utils.createColor(255, 0, 0, 1), 1);
 
 		timer=25;
@@ -390,7 +390,7 @@ public partial class Game : MonoBehaviour {
 		if(timerEnabled)
 		{
 			timer--;
-			setTimerText(Mathf.RoundToInt((float)timer));
+			setTimerText(timer);
 			if(timer==0)
 			{
 				stopTimer();

@@ -80,7 +80,7 @@ public class ViewersHelp : MonoBehaviour {
         if (timerEnabled)
         {
             timer--;
-            setTimerText(Mathf.RoundToInt((float)timer));
+            setTimerText(timer);
             if (timer == 0)
             {
                 timerEnabled = false;
