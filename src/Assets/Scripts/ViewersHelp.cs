@@ -64,8 +64,7 @@ public class ViewersHelp : MonoBehaviour {
             }
         }
 
-        int forPlus = numTrueAnswer - 1;
-        values[forPlus] += remains;
+        values[numTrueAnswer - 1] += remains;
 
         for (int i = 0; i < 4; i++)
         {
