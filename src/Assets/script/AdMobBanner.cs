@@ -8,7 +8,6 @@ public class AdMobBanner
 
     InterstitialAd interstitial;
     BannerView bannerView;
-    bool isLoaded;
     int type = SMALL;
 
     public static AdMobBanner bottom;
@@ -53,9 +52,8 @@ public class AdMobBanner
             bannerView.Show();
             return true;
         }
-        else if (isLoaded || interstitial.IsLoaded())
+        else if (interstitial.IsLoaded())
         {
-            isLoaded = false;
             interstitial.Show();
             interstitial.LoadAd(new AdRequest.Builder().Build());
             return true;
@@ -107,12 +105,6 @@ public class AdMobBanner
                 Dialogs.instance.showRemoveAdDialog();
             }
         }
-        else
-            if (afterQuestionCountShowed > 0 && questionCount < 5)
-            {
-                AdRequest request = new AdRequest.Builder().Build();
-                afterQuestion.interstitial.LoadAd(request);
-            }
     }
 
     public static void showEveryDayBonus()
